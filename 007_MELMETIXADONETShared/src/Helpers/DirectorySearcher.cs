@@ -1,0 +1,34 @@
+using System;
+using System.DirectoryServices.AccountManagement;
+using System.Linq;
+
+namespace MELMETIX.ADONET.Shared.Helpers
+{
+    /// <summary>
+    /// Finds principals of type T whose SAM account name contains entryName. T must have a public
+    /// constructor taking a PrincipalContext.
+    /// </summary>
+    public static class DirectorySearcher<T> where T : Principal
+    {
+        public static T[] FindEntries(
+            string entryName,
+            string domain = null,
+            ContextType contextType = ContextType.Domain)
+        {
+            // A non-empty domain always forces a Domain context, ignoring contextType.
+            var pc = !string.IsNullOrEmpty(domain)
+                ? new PrincipalContext(ContextType.Domain, domain)
+                : new PrincipalContext(contextType);
+
+            using (pc)
+            using (var userPrincipal = (T) Activator.CreateInstance(typeof(T), new object[] {pc}))
+            {
+                // Wildcards on both sides make this a substring match, so several accounts can
+                // come back.
+                userPrincipal.SamAccountName = "*" + entryName + "*";
+                using (var searcher = new PrincipalSearcher(userPrincipal))
+                    return searcher.FindAll().OfType<T>().ToArray();
+            }
+        }
+    }
+}
