@@ -1,0 +1,6 @@
+#!/usr/bin/env bash
+# Builds everything and runs the tests under Mono and Xvfb (the README's test command).
+set -euo pipefail
+cd "$(dirname "$0")/.."
+export customTrustedHost=localhost MONO_IOMAP=all
+xvfb-run -a dotnet test MELMETIX.slnx
