@@ -1,0 +1,26 @@
+namespace MELMETIX.SSIS.CustomTasks.ConnectionDynamics365BC.Properties {
+    /// <summary>
+    ///   Strongly-typed access to the images in Resources.resx.
+    /// </summary>
+    internal class Resources {
+
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    resourceMan = new global::System.Resources.ResourceManager("MELMETIX.SSIS.CustomTasks.ConnectionDynamics365BC.Properties.Resources", typeof(Resources).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+
+        internal static System.Drawing.Bitmap SSIS64 {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("SSIS64", resourceCulture)));
+            }
+        }
+    }
+}
