@@ -83,7 +83,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
         /// Adds or updates one output column per selected attribute, matched by name, then removes
         /// every output column whose name is not selected; attributesMetaData is not read.
         /// </summary>
-        public void CreateColumnsFromDataTable(IDTSOutput90 output, List<TableColumn> attributesMetaData, List<TableColumn> selectedAttributes)
+        public void CreateColumnsFromDataTable(IDTSOutput100 output, List<TableColumn> attributesMetaData, List<TableColumn> selectedAttributes)
         {
             List<string> columnNames = new List<string>();
             foreach (TableColumn attribute in selectedAttributes)
@@ -145,7 +145,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
                 }
 
                 bool found = false;
-                foreach (IDTSOutputColumn90 oc in output.OutputColumnCollection)
+                foreach (IDTSOutputColumn100 oc in output.OutputColumnCollection)
                 {
                     if (oc.Name == attribute.Name)
                     {
@@ -157,7 +157,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
                             oc.SetDataTypeProperties(dt, length, precision, scale, codePage);
                             // The external metadata column is kept equal to the output column so
                             // the component does not report a metadata mismatch.
-                            IDTSExternalMetadataColumn90 emc = output.ExternalMetadataColumnCollection.FindObjectByID(oc.ExternalMetadataColumnID);
+                            IDTSExternalMetadataColumn100 emc = output.ExternalMetadataColumnCollection.FindObjectByID(oc.ExternalMetadataColumnID);
                             emc.Precision = oc.Precision;
                             emc.Length = oc.Length;
                             emc.DataType = oc.DataType;
@@ -168,8 +168,8 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
 
                 if (!found)
                 {
-                    IDTSOutputColumn90 oc = output.OutputColumnCollection.New();
-                    IDTSExternalMetadataColumn90 emc = output.ExternalMetadataColumnCollection.New();
+                    IDTSOutputColumn100 oc = output.OutputColumnCollection.New();
+                    IDTSExternalMetadataColumn100 emc = output.ExternalMetadataColumnCollection.New();
                     oc.Name = attribute.Name;
                     oc.SetDataTypeProperties(dt, length, precision, scale, codePage);
                     emc.Name = oc.Name;
@@ -184,8 +184,8 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
             }
             // Columns are collected first and removed afterwards because removing from the
             // collection while enumerating it would break the enumeration.
-            List<IDTSOutputColumn90> outputColumnsToRemove = new List<IDTSOutputColumn90>();
-            foreach (IDTSOutputColumn90 oc in output.OutputColumnCollection)
+            List<IDTSOutputColumn100> outputColumnsToRemove = new List<IDTSOutputColumn100>();
+            foreach (IDTSOutputColumn100 oc in output.OutputColumnCollection)
             {
                 bool found = false;
                 foreach (string name in columnNames)
@@ -200,7 +200,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
                     outputColumnsToRemove.Add(oc);
             }
 
-            foreach (IDTSOutputColumn90 oc in outputColumnsToRemove)
+            foreach (IDTSOutputColumn100 oc in outputColumnsToRemove)
             {
                 // The external column is removed before the output column while its ID can still
                 // be read from the output column.

@@ -11,7 +11,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
     /// </summary>
     public class D365BCDataReaderEditorUI : IDtsComponentUI
     {
-        private IDTSComponentMetaData90 _metadata;
+        private IDTSComponentMetaData100 _metadata;
         public Connections Connections;
         public TaskHost TaskHost;
 
@@ -45,7 +45,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
         /// <summary>
         /// Called before Edit, so it keeps the metadata that the dialog reads and edits.
         /// </summary>
-        public void Initialize(IDTSComponentMetaData90 dtsComponentMetadata, System.IServiceProvider serviceProvider)
+        public void Initialize(IDTSComponentMetaData100 dtsComponentMetadata, System.IServiceProvider serviceProvider)
         {
             this._metadata = dtsComponentMetadata;
         }

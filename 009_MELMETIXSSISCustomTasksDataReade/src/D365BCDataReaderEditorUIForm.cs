@@ -33,7 +33,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
         #region Constructors
 
         public D365BCDataReaderEditorUIForm(
-            Connections cons, Variables vars, IDTSComponentMetaData90 md)
+            Connections cons, Variables vars, IDTSComponentMetaData100 md)
         {
             _variables = vars;
             _connections = cons;
@@ -897,7 +897,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
         private DataGridViewTextBoxColumn clmValue;
         private readonly Connections _connections;
         private readonly Variables _variables;
-        private readonly IDTSComponentMetaData90 _metaData;
+        private readonly IDTSComponentMetaData100 _metaData;
         private CManagedComponentWrapper _designTimeInstance;
 
         private void InitializeComponent()
