@@ -17,15 +17,15 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Processors
         {
             switch (@operator)
             {
-                case CriteriaOperator.Equals:
+                case CriteriaOperator.Equal:
                     return "{0};={1}";
                 case CriteriaOperator.GreaterThan:
                     return "{0};>{1}";
-                case CriteriaOperator.GreaterThanEqual:
+                case CriteriaOperator.GreaterThanOrEqual:
                     return "{0};>={1}";
                 case CriteriaOperator.LessThan:
                     return "{0};<{1}";
-                case CriteriaOperator.LessThanEqual:
+                case CriteriaOperator.LessThanOrEqual:
                     return "{0};<={1}";
                 case CriteriaOperator.NotEqual:
                     return "{0};<>{1}";
@@ -42,12 +42,12 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Processors
         {
             switch (@operator)
             {
-                case ComplexCriteriaOperator.AND:
+                case ComplexCriteriaOperator.And:
                     return "{0} and {1}";
-                case ComplexCriteriaOperator.OR:
+                case ComplexCriteriaOperator.Or:
                     return "{0} or {1}";
                 // NOT takes a single operand, so its template holds only {0}.
-                case ComplexCriteriaOperator.NOT:
+                case ComplexCriteriaOperator.Not:
                     return "not {0}";
                 default:
                     throw new System.NotSupportedException();

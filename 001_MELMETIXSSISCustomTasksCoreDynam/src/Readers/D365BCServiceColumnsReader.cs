@@ -32,7 +32,7 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Readers
         {
             // Only a single equality on TABLE_NAME is accepted. Compound or other criteria throw.
             if (select.Where?.Criteria is ADONET.Core.Models.SqlParser.Criterias.SimpleCriteria criteria
-                && criteria.Operator == ADONET.Core.Models.SqlParser.Criterias.CriteriaOperator.Equals
+                && criteria.Operator == ADONET.Core.Models.SqlParser.Criterias.CriteriaOperator.Equal
                 && criteria.LeftClause == "TABLE_NAME")
             {
                 if (!string.IsNullOrWhiteSpace(criteria.RightClause?.ToString()))

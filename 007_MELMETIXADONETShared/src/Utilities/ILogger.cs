@@ -1,6 +1,6 @@
 using System;
 
-namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Tools
+namespace MELMETIX.ADONET.Shared.Utilities
 {
     public interface ILogger
     {

@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Linq;
-using MELMETIX.ADONET.Core.Helpers;
+using MELMETIX.ADONET.Shared.Helpers;
 
 namespace MELMETIX.AX7.Core.Data.AntServer
 {

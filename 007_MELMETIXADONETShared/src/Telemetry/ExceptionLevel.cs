@@ -1,0 +1,10 @@
+namespace MELMETIX.ADONET.Shared.Telemetry
+{
+    public enum ExceptionLevel
+    {
+        Info,
+        Warning,
+        Error,
+        Fatal
+    }
+}
