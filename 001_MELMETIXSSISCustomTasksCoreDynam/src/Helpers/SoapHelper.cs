@@ -23,19 +23,9 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Helpers
             binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
             binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
             binding.ReaderQuotas.MaxNameTableCharCount = int.MaxValue;
-            binding.ReceiveTimeout = TimeSpan.MaxValue;
-            binding.SendTimeout = TimeSpan.MaxValue;
+            binding.ReceiveTimeout = TimeSpan.FromMilliseconds(int.MaxValue);
+            binding.SendTimeout = TimeSpan.FromMilliseconds(int.MaxValue);
             binding.MaxReceivedMessageSize = int.MaxValue;
-            var httpsTransport = binding.CreateBindingElements().OfType<HttpsTransportBindingElement>().FirstOrDefault();
-            if (httpsTransport != null)
-            {
-                httpsTransport.MaxPendingAccepts = 10000;
-            }
-            var httpTransport = binding.CreateBindingElements().OfType<HttpTransportBindingElement>().FirstOrDefault();
-            if (httpTransport != null)
-            {
-                httpTransport.MaxPendingAccepts = 10000;
-            }
             return binding;
         }
     }

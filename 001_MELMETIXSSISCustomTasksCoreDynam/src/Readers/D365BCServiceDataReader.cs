@@ -9,6 +9,7 @@ using MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Models;
 using MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Services;
 using MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Tables;
 using MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Utilities;
+using MetadataDataConverter = MELMETIX.AX7.Core.Readers.MetadataDataConverter;
 
 namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Readers
 {

@@ -56,7 +56,7 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Services
 
         public virtual string RequestTablesData(SelectClause selectClause)
         {
-            return ExecuteRetryableByTimeoutAxServiceOperation(service => service.Tables(new Tables()).return_value);
+            return ExecuteRetryableByTimeoutAxServiceOperation(service => service.Tables(new D365BCDataManagerService.Tables()).return_value);
         }
 
         public virtual string RequestColumnData(string tableName)

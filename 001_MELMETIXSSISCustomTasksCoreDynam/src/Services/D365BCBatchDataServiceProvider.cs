@@ -30,11 +30,9 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Services
 
         public override D365BCResultData RequestData(SelectClause selectClause, D365BCConnectionDetails settings)
         {
-            // The mapper runs inside the retried operation, so a retried timeout advances the
-            // batch state again and the failed batch is skipped.
+            var tableDataRequest = d365BCBatchDataServiceContractMapper.GetSelectClause(selectClause, settings);
             return ExecuteRetryableByTimeoutAxServiceOperation(service =>
             {
-                var tableDataRequest = d365BCBatchDataServiceContractMapper.GetSelectClause(selectClause, settings);
                 if (tableDataRequest == null)
                 {
                     // An empty result stands for the end of paging, once the limit has been read
