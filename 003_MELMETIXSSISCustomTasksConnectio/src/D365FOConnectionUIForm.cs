@@ -106,7 +106,7 @@ namespace MELMETIX.SSIS.CustomTasks.ConnectionDynamics365FO
         private void buttonOK_Click(object sender, EventArgs e)
         {
             var error = new ErrorObject();
-            error.SetError(false);
+            error.SetError(false, null);
             error = ValidateServerInfo();
             if (!error.IsError)
             {
@@ -159,7 +159,7 @@ namespace MELMETIX.SSIS.CustomTasks.ConnectionDynamics365FO
         private ErrorObject ValidateServerInfo()
         {
             var error = new ErrorObject();
-            error.SetError(false);
+            error.SetError(false, null);
 
             if (!error.IsError && string.IsNullOrEmpty(txtAosUri.Text))
             {

@@ -25,20 +25,10 @@ namespace MELMETIX.AX7.Core.Helpers
                     MaxArrayLength = int.MaxValue,
                     MaxNameTableCharCount = int.MaxValue
                 },
-                ReceiveTimeout = TimeSpan.MaxValue,
-                SendTimeout = TimeSpan.MaxValue,
+                ReceiveTimeout = TimeSpan.FromMilliseconds(int.MaxValue),
+                SendTimeout = TimeSpan.FromMilliseconds(int.MaxValue),
                 MaxReceivedMessageSize = 2147483647
             };
-
-            // Each CreateBindingElements call returns new elements, so changes made to them here
-            // do not reach the returned binding.
-            var elementHttps = b.CreateBindingElements().OfType<HttpsTransportBindingElement>().FirstOrDefault();
-            if (elementHttps != null)
-                elementHttps.MaxPendingAccepts = 10000;
-
-            var elementHttp = b.CreateBindingElements().OfType<HttpTransportBindingElement>().FirstOrDefault();
-            if (elementHttp != null)
-                elementHttp.MaxPendingAccepts = 10000;
 
             return b;
         }

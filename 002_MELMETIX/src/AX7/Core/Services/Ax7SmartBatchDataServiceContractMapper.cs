@@ -69,9 +69,7 @@ namespace MELMETIX.AX7.Core.Services
 
             GARDATIADataManagerCriteriaDP maxRecIdIdCriteria = new GARDATIADataManagerCriteriaDP();
             maxRecIdIdCriteria.LeftClause = REC_ID_FIELD_NAME;
-            // Uses >= rather than >, so the row holding the previous maximum recid is requested
-            // again in the next batch.
-            maxRecIdIdCriteria.Operator = CriteriaOperator.GreaterThanOrEqual.ToString();
+            maxRecIdIdCriteria.Operator = CriteriaOperator.GreaterThan.ToString();
             maxRecIdIdCriteria.RightClause = _maxRecIdValue.ToString();
 
             criteriasList.Add(maxRecIdIdCriteria);
