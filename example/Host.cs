@@ -171,7 +171,7 @@ namespace MELMETIX.ExampleHost
         /// <summary>
         /// Creates the UI class that a type's attribute names by its assembly-qualified name.
         /// </summary>
-        public static T CreateUI<T>(Type pluginType, string uiTypeName)
+        public static T CreateUI<T>(string uiTypeName)
         {
             var uiType = Type.GetType(uiTypeName, true);
             return (T)Activator.CreateInstance(uiType);
@@ -180,7 +180,7 @@ namespace MELMETIX.ExampleHost
         public static IDtsConnectionManagerUI CreateConnectionUI(Package package)
         {
             var attribute = (DtsConnectionAttribute)Attribute.GetCustomAttribute(package.Connection.InnerObject.GetType(), typeof(DtsConnectionAttribute));
-            var ui = CreateUI<IDtsConnectionManagerUI>(package.Connection.InnerObject.GetType(), attribute.UITypeName);
+            var ui = CreateUI<IDtsConnectionManagerUI>(attribute.UITypeName);
             ui.Initialize(package.Connection, null);
             return ui;
         }
@@ -188,7 +188,7 @@ namespace MELMETIX.ExampleHost
         public static IDtsComponentUI CreateComponentUI(Package package)
         {
             var attribute = (DtsPipelineComponentAttribute)Attribute.GetCustomAttribute(package.Component.GetType(), typeof(DtsPipelineComponentAttribute));
-            var ui = CreateUI<IDtsComponentUI>(package.Component.GetType(), attribute.UITypeName);
+            var ui = CreateUI<IDtsComponentUI>(attribute.UITypeName);
             ui.Initialize(package.MetaData, null);
             return ui;
         }
