@@ -37,6 +37,14 @@ namespace MELMETIX.ExampleHost
 
     public static class Host
     {
+        static Host()
+        {
+            // Under Mono each new WinForms control installs a WinForms synchronization context, and
+            // a blocking WCF request made from a dialog's handler then waits forever for a
+            // completion posted to that context, which the waiting handler never pumps.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+        }
+
         public static int Main(string[] args)
         {
             var settingsFile = args.Length > 2 ? args[2] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "settings.json");
