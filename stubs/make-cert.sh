@@ -6,7 +6,9 @@ set -euo pipefail
 dir="$(cd "$(dirname "$0")" && pwd)/certs"
 mkdir -p "$dir"
 if [ ! -f "$dir/localhost.pfx" ] || [ ! -f "$dir/localhost.crt" ]; then
-    openssl req -x509 -newkey rsa:2048 -nodes -sha256 -days 825 -subj "/CN=localhost" \
+    # Mono's store keeps a certificate by its subject's hash and never replaces one, so each new
+    # certificate gets a subject of its own.
+    openssl req -x509 -newkey rsa:2048 -nodes -sha256 -days 825 -subj "/CN=localhost/O=loopback replacement $(date +%s%N)" \
         -addext "subjectAltName=DNS:localhost" -addext "extendedKeyUsage=serverAuth" \
         -keyout "$dir/localhost.key" -out "$dir/localhost.crt" 2>/dev/null
     openssl pkcs12 -export -inkey "$dir/localhost.key" -in "$dir/localhost.crt" -out "$dir/localhost.pfx" -passout pass:
