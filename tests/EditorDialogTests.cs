@@ -142,18 +142,12 @@ namespace MELMETIX.Tests
     {
         private static JObject Settings()
         {
-            var servers = FoServers.Instance;
             return new JObject
             {
                 ["variables"] = new JObject { ["User::MinAccount"] = "US-002", ["User::AsOf"] = new DateTime(2020, 1, 1) },
                 ["fo"] = new JObject
                 {
-                    ["connection"] = new JObject
-                    {
-                        ["Company"] = FoServers.Company, ["AosUri"] = servers.AosUri, ["AdResource"] = servers.Resource,
-                        ["AdTenant"] = servers.Tenant, ["AdClientAppId"] = FoServers.AppId, ["AdClientAppSecret"] = FoServers.Secret,
-                        ["AntServer"] = "localhost", ["RecIdBatchSize"] = "0"
-                    },
+                    ["connection"] = SsisFlowTests.Connection("fo"),
                     ["table"] = "CUSTTABLE",
                     ["columns"] = new JArray("ACCOUNTNUM", "NAME", "CREDITMAX"),
                     ["filters"] = new JArray(
@@ -360,11 +354,7 @@ namespace MELMETIX.Tests
                 ["variables"] = new JObject { ["User::MinCustomerNo"] = "20000", ["User::Other"] = 1 },
                 ["bc"] = new JObject
                 {
-                    ["connection"] = new JObject
-                    {
-                        ["Company"] = BcServer.Company, ["AosUri"] = BcServer.Instance.AosUri, ["Username"] = BcServer.User,
-                        ["Password"] = BcServer.Key, ["Tenant"] = BcServer.Tenant, ["RecIdBatchSize"] = "0", ["MELMETIXServer"] = "127.0.0.1"
-                    },
+                    ["connection"] = SsisFlowTests.Connection("bc"),
                     ["table"] = "Customer",
                     ["columns"] = new JArray("Name", "No."),
                     ["filters"] = new JArray(
