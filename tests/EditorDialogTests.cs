@@ -42,6 +42,35 @@ namespace MELMETIX.Tests
             return connection;
         }
 
+        /// <summary>
+        /// With a manager of the other kind and a second one of the dialog's kind in the package,
+        /// the dialog lists only its kind, asks for a choice before loading tables, stores the chosen
+        /// one on OK and selects it again on reopening.
+        /// </summary>
+        public static void ListsItsKindAndTakesTheChosenOne(Type uiType, Package package, ConnectionManagerBase other, ConnectionManagerBase second,
+            JObject connection, string loadHandler, string okHandler, string table, string column)
+        {
+            AddConnection(package, other, "Other", new JObject());
+            var chosen = AddConnection(package, second, "Second", connection);
+
+            var form = Open(uiType, package, out var messages);
+            Assert.Empty(messages);
+            var managers = form.F<ComboBox>("cbxConnectionManagers");
+            Assert.Equal(new object[] { package.Connection, chosen }, managers.Items.Cast<object>());
+            Assert.Equal(-1, managers.SelectedIndex);
+            Assert.EndsWith("Connection manager is not selected! Please, select a connection manager from a list.", Assert.Single(form.Press(loadHandler)));
+
+            form.LoadTable(loadHandler, chosen, table, column);
+            Assert.Empty(form.Press(okHandler));
+            Assert.Equal(chosen.ID, package.MetaData.RuntimeConnectionCollection[0].ConnectionManagerID);
+            form.Dispose();
+
+            form = Open(uiType, package, out messages);
+            Assert.Empty(messages);
+            Assert.Same(chosen, form.F<ComboBox>("cbxConnectionManagers").SelectedItem);
+            form.Dispose();
+        }
+
         public static Form Open(Type uiType, Package package, out List<string> messages)
         {
             var formType = uiType.Assembly.GetType(uiType.FullName + "Form");
@@ -172,26 +201,8 @@ namespace MELMETIX.Tests
         [Fact]
         public void ListsTheFoConnectionManagersAndTakesTheChosenOne()
         {
-            var package = EditorDialog.NewPackage(Settings(), "fo");
-            EditorDialog.AddConnection(package, new D365BCConnectionManager(), "BC", new JObject());
-            var chosen = EditorDialog.AddConnection(package, new D365FOConnectionManager(), "FO 2", (JObject)Settings()["fo"]["connection"]);
-
-            var form = Open(package, out var messages);
-            Assert.Empty(messages);
-            var managers = form.F<ComboBox>("cbxConnectionManagers");
-            Assert.Equal(new object[] { package.Connection, chosen }, managers.Items.Cast<object>());
-            Assert.Equal(-1, managers.SelectedIndex);
-            Assert.EndsWith("Connection manager is not selected! Please, select a connection manager from a list.", Assert.Single(form.Press("btnLoadEntities_Click")));
-
-            form.LoadTable("btnLoadEntities_Click", chosen, "DATAAREA", "ID");
-            Assert.Empty(form.Press("btnOk_Click"));
-            Assert.Equal(chosen.ID, package.MetaData.RuntimeConnectionCollection[0].ConnectionManagerID);
-            form.Dispose();
-
-            form = Open(package, out messages);
-            Assert.Empty(messages);
-            Assert.Same(chosen, form.F<ComboBox>("cbxConnectionManagers").SelectedItem);
-            form.Dispose();
+            EditorDialog.ListsItsKindAndTakesTheChosenOne(typeof(D365FODataReaderEditorUI), EditorDialog.NewPackage(Settings(), "fo"), new D365BCConnectionManager(), new D365FOConnectionManager(),
+                (JObject)Settings()["fo"]["connection"], "btnLoadEntities_Click", "btnOk_Click", "DATAAREA", "ID");
         }
 
         [Fact]
@@ -379,26 +390,8 @@ namespace MELMETIX.Tests
         [Fact]
         public void ListsTheBcConnectionManagersAndTakesTheChosenOne()
         {
-            var package = EditorDialog.NewPackage(Settings(), "bc");
-            EditorDialog.AddConnection(package, new D365FOConnectionManager(), "FO", new JObject());
-            var chosen = EditorDialog.AddConnection(package, new D365BCConnectionManager(), "BC 2", (JObject)Settings()["bc"]["connection"]);
-
-            var form = Open(package, out var messages);
-            Assert.Empty(messages);
-            var managers = form.F<ComboBox>("cbxConnectionManagers");
-            Assert.Equal(new object[] { package.Connection, chosen }, managers.Items.Cast<object>());
-            Assert.Equal(-1, managers.SelectedIndex);
-            Assert.EndsWith("Connection manager is not selected! Please, select a connection manager from a list.", Assert.Single(form.Press("BtnLoadEntities_Click")));
-
-            form.LoadTable("BtnLoadEntities_Click", chosen, "Company", "Name");
-            Assert.Empty(form.Press("BtnOk_Click"));
-            Assert.Equal(chosen.ID, package.MetaData.RuntimeConnectionCollection[0].ConnectionManagerID);
-            form.Dispose();
-
-            form = Open(package, out messages);
-            Assert.Empty(messages);
-            Assert.Same(chosen, form.F<ComboBox>("cbxConnectionManagers").SelectedItem);
-            form.Dispose();
+            EditorDialog.ListsItsKindAndTakesTheChosenOne(typeof(D365BCDataReaderEditorUI), EditorDialog.NewPackage(Settings(), "bc"), new D365FOConnectionManager(), new D365BCConnectionManager(),
+                (JObject)Settings()["bc"]["connection"], "BtnLoadEntities_Click", "BtnOk_Click", "Company", "Name");
         }
 
         [Fact]
