@@ -71,6 +71,24 @@ namespace MELMETIX.Tests
                 CriteriaOperator.Equal, CriteriaOperator.GreaterThanOrEqual, CriteriaOperator.NotEqual,
                 CriteriaOperator.LessThan, CriteriaOperator.GreaterThan, CriteriaOperator.LessThanOrEqual
             }, conditions.Select(c => c.Operator).ToArray());
+
+            // AND binds tighter than OR; NOT keeps its one condition on the right; parentheses set HasBraces.
+            var grouped = SqlSelectParser.Parse("SELECT [a] FROM [T] WHERE [a]=1 or NOT [b] LIKE 'x*' AND ([c]=2 OR [d]=3) " +
+                "ORDER BY [a] DESC, b asc, [c] LIMIT 5");
+            var or = Assert.IsType<ComplexCriteria>(grouped.Where.Criteria);
+            Assert.Equal(ComplexCriteriaOperator.Or, or.Operator);
+            Assert.Equal("a", Assert.IsType<SimpleCriteria>(or.LeftCriteria).LeftClause);
+            var andNode = Assert.IsType<ComplexCriteria>(or.RightCriteria);
+            var not = Assert.IsType<ComplexCriteria>(andNode.LeftCriteria);
+            Assert.Equal((ComplexCriteriaOperator.And, ComplexCriteriaOperator.Not, null), (andNode.Operator, not.Operator, not.LeftCriteria));
+            var like = Assert.IsType<SimpleCriteria>(not.RightCriteria);
+            Assert.Equal(("b", CriteriaOperator.Like, (object)"x*"), (like.LeftClause, like.Operator, like.RightClause));
+            var braces = Assert.IsType<ComplexCriteria>(andNode.RightCriteria);
+            Assert.Equal((ComplexCriteriaOperator.Or, true, false), (braces.Operator, braces.HasBraces, or.HasBraces));
+            Assert.Equal("3", Assert.IsType<SimpleCriteria>(braces.RightCriteria).RightClause);
+            Assert.Equal(new[] {"a Descending", "b Ascending", "c Ascending"},
+                grouped.Order.OrderTerms.ConvertAll(t => $"{t.TermName} {t.OrderType}"));
+            Assert.Equal(5, grouped.Limit.Limit);
         }
 
         [Theory]
@@ -83,7 +101,9 @@ namespace MELMETIX.Tests
         [InlineData("SELECT * FROM [18] WHERE [1] 'x'")]
         [InlineData("SELECT * FROM [18] WHERE [1]=")]
         [InlineData("SELECT * FROM [18] LIMIT ten")]
-        [InlineData("SELECT * FROM [18] ORDER BY [1]")]
+        [InlineData("SELECT * FROM [18] WHERE")]
+        [InlineData("SELECT * FROM [18] WHERE ([1]=2")]
+        [InlineData("SELECT * FROM [18] ORDER [1]")]
         public void ParserRejectsMalformedSql(string sql)
         {
             var error = Assert.Throws<SqlParseException>(() => SqlSelectParser.Parse(sql));

@@ -4,6 +4,7 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
+using MELMETIX.SSIS.CustomTasks.CoreDynamics365BC;
 using MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.API;
 using MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Models;
 using MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Tools;
@@ -141,6 +142,26 @@ namespace MELMETIX.Tests
 
             var error = Assert.ThrowsAny<Exception>(() => Where("Country", "=", "US"));
             Assert.Contains("Country", error.Message);
+        }
+
+        [Fact]
+        public void ConnectionReturnsOnlyTheRowsALikeWithAWildcardMatches()
+        {
+            using (var connection = new D365BCConnection(D365BCConnectionDetails.BuildConnectionString(Details())))
+            using (var command = connection.CreateCommand())
+            {
+                connection.Open();
+                command.CommandText = "SELECT [1],[2] FROM [18] WHERE [2] LIKE 'A*'";
+                var numbers = new List<string>();
+                using (var reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        numbers.Add(reader.GetString(0));
+                    }
+                }
+                Assert.Equal(new[] { "10000", "40000" }, numbers);
+            }
         }
 
         [Fact]

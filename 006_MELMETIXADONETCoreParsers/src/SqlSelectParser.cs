@@ -5,17 +5,21 @@ using MELMETIX.ADONET.Core.Exceptions;
 using MELMETIX.ADONET.Core.Models.SqlParser;
 using MELMETIX.ADONET.Core.Models.SqlParser.Criterias;
 using MELMETIX.ADONET.Core.Models.SqlParser.Fields;
+using MELMETIX.ADONET.Core.Models.SqlParser.OrderTerms;
 using MELMETIX.ADONET.Core.Models.SqlParser.Tables;
 
 namespace MELMETIX.ADONET.Core.Parsers
 {
     /// <summary>
-    /// Parses the SELECT statements the drivers build:
-    /// SELECT * | name[,name...] FROM [database.]table [WHERE name op value [AND ...]] [LIMIT n [OFFSET m]].
-    /// Keywords may be in any case. A name is a word (letters, digits, '_') or any text in
-    /// brackets, which are dropped. op is =, &lt;&gt;, &lt;, &gt;, &lt;= or &gt;=. A value is a quoted
-    /// string ('' stands for one quote) or a bare word up to the next white space; both stay text.
-    /// Anything else throws SqlParseException.
+    /// Parses SELECT statements:
+    /// SELECT * | name[,name...] FROM [database.]table [WHERE condition]
+    /// [ORDER BY name [ASC|DESC][,name [ASC|DESC]...]] [LIMIT n [OFFSET m]].
+    /// A condition is name op value, NOT condition, or a condition in parentheses (HasBraces),
+    /// joined by AND and OR; AND binds tighter and each nests to the left. A term without a
+    /// direction is Ascending. Keywords may be in any case. A name is a word (letters, digits, '_')
+    /// or any text in brackets, which are dropped. op is =, &lt;&gt;, &lt;, &gt;, &lt;=, &gt;= or
+    /// LIKE. A value is a quoted string ('' stands for one quote) or a bare word up to the next
+    /// white space or ')'; both stay text. Anything else throws SqlParseException.
     /// </summary>
     public class SqlSelectParser
     {
@@ -59,17 +63,20 @@ namespace MELMETIX.ADONET.Core.Parsers
             select.From.Tables.Add(table);
 
             if (TryKeyword("WHERE"))
+                select.Where.Criteria = ReadOrCondition();
+
+            if (TryKeyword("ORDER"))
             {
-                select.Where.Criteria = ReadCondition();
-                while (TryKeyword("AND"))
+                ExpectKeyword("BY");
+                do
                 {
-                    select.Where.Criteria = new ComplexCriteria
-                    {
-                        LeftCriteria = select.Where.Criteria,
-                        Operator = ComplexCriteriaOperator.And,
-                        RightCriteria = ReadCondition()
-                    };
-                }
+                    var term = new OrderTerm {TermName = ReadName(), OrderType = OrderType.Ascending};
+                    if (TryKeyword("DESC"))
+                        term.OrderType = OrderType.Descending;
+                    else
+                        TryKeyword("ASC");
+                    select.Order.OrderTerms.Add(term);
+                } while (TryChar(','));
             }
 
             if (TryKeyword("LIMIT"))
@@ -85,8 +92,48 @@ namespace MELMETIX.ADONET.Core.Parsers
             return select;
         }
 
-        private SimpleCriteria ReadCondition()
+        private Criteria ReadOrCondition()
         {
+            var criteria = ReadAndCondition();
+            while (TryKeyword("OR"))
+            {
+                criteria = new ComplexCriteria
+                {
+                    LeftCriteria = criteria,
+                    Operator = ComplexCriteriaOperator.Or,
+                    RightCriteria = ReadAndCondition()
+                };
+            }
+            return criteria;
+        }
+
+        private Criteria ReadAndCondition()
+        {
+            var criteria = ReadCondition();
+            while (TryKeyword("AND"))
+            {
+                criteria = new ComplexCriteria
+                {
+                    LeftCriteria = criteria,
+                    Operator = ComplexCriteriaOperator.And,
+                    RightCriteria = ReadCondition()
+                };
+            }
+            return criteria;
+        }
+
+        private Criteria ReadCondition()
+        {
+            if (TryKeyword("NOT"))
+                return new ComplexCriteria {Operator = ComplexCriteriaOperator.Not, RightCriteria = ReadCondition()};
+            if (TryChar('('))
+            {
+                var criteria = ReadOrCondition();
+                if (!TryChar(')'))
+                    throw Error("a closing parenthesis");
+                criteria.HasBraces = true;
+                return criteria;
+            }
             return new SimpleCriteria {LeftClause = ReadName(), Operator = ReadOperator(), RightClause = ReadValue()};
         }
 
@@ -98,6 +145,7 @@ namespace MELMETIX.ADONET.Core.Parsers
             if (TryText("=")) return CriteriaOperator.Equal;
             if (TryText("<")) return CriteriaOperator.LessThan;
             if (TryText(">")) return CriteriaOperator.GreaterThan;
+            if (TryKeyword("LIKE")) return CriteriaOperator.Like;
             throw Error("a comparison operator");
         }
 
@@ -127,7 +175,7 @@ namespace MELMETIX.ADONET.Core.Parsers
             }
 
             var start = _position;
-            while (_position < _sql.Length && !char.IsWhiteSpace(_sql[_position]))
+            while (_position < _sql.Length && !char.IsWhiteSpace(_sql[_position]) && _sql[_position] != ')')
                 _position++;
             if (_position == start)
                 throw Error("a value");

@@ -44,6 +44,7 @@ namespace MELMETIX.ADONET.Core.Models.SqlParser.Criterias
 
     /// <summary>
     /// Two conditions joined by an operator; A AND B AND C nests to the left: ((A AND B) AND C).
+    /// NOT has one condition only, in RightCriteria.
     /// </summary>
     public class ComplexCriteria : Criteria
     {
