@@ -37,14 +37,6 @@ namespace MELMETIX.ExampleHost
 
     public static class Host
     {
-        static Host()
-        {
-            // Under Mono each new WinForms control installs a WinForms synchronization context, and
-            // a blocking WCF request made from a dialog's handler then waits forever for a
-            // completion posted to that context, which the waiting handler never pumps.
-            WindowsFormsSynchronizationContext.AutoInstall = false;
-        }
-
         public static int Main(string[] args)
         {
             var settingsFile = args.Length > 2 ? args[2] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "settings.json");
@@ -177,10 +169,15 @@ namespace MELMETIX.ExampleHost
         }
 
         /// <summary>
-        /// Creates the UI class that a type's attribute names by its assembly-qualified name.
+        /// Creates the UI class that a type's attribute names by its assembly-qualified name. Only
+        /// the dialog paths come here, so a data flow runs without a display.
         /// </summary>
         public static T CreateUI<T>(string uiTypeName)
         {
+            // Under Mono each new WinForms control installs a WinForms synchronization context, and
+            // a blocking WCF request made from a dialog's handler then waits forever for a
+            // completion posted to that context, which the waiting handler never pumps.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             var uiType = Type.GetType(uiTypeName, true);
             return (T)Activator.CreateInstance(uiType);
         }

@@ -73,6 +73,8 @@ namespace MELMETIX.Tests
 
         public static Form Open(Type uiType, Package package, out List<string> messages)
         {
+            // The designer creates and initializes the UI before Edit shows the form.
+            Host.CreateComponentUI(package);
             var formType = uiType.Assembly.GetType(uiType.FullName + "Form");
             Form form = null;
             messages = Dialogs.Messages(() => form = (Form)Activator.CreateInstance(formType, package.Connections, package.Variables, package.MetaData));
