@@ -20,6 +20,28 @@ namespace MELMETIX.Tests
 {
     public class AdoNetCoreTests
     {
+        /// <summary>
+        /// Opens the connection, runs the SQL and returns the first column of each row as text.
+        /// </summary>
+        public static List<string> FirstColumn(IDbConnection connection, string sql)
+        {
+            using (connection)
+            using (var command = connection.CreateCommand())
+            {
+                connection.Open();
+                command.CommandText = sql;
+                var values = new List<string>();
+                using (var reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        values.Add(reader.GetString(0));
+                    }
+                }
+                return values;
+            }
+        }
+
         [Fact]
         public void ParserReadsTheStatementsTheDriversBuild()
         {

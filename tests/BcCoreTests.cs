@@ -147,21 +147,9 @@ namespace MELMETIX.Tests
         [Fact]
         public void ConnectionReturnsOnlyTheRowsALikeWithAWildcardMatches()
         {
-            using (var connection = new D365BCConnection(D365BCConnectionDetails.BuildConnectionString(Details())))
-            using (var command = connection.CreateCommand())
-            {
-                connection.Open();
-                command.CommandText = "SELECT [1],[2] FROM [18] WHERE [2] LIKE 'A*'";
-                var numbers = new List<string>();
-                using (var reader = command.ExecuteReader())
-                {
-                    while (reader.Read())
-                    {
-                        numbers.Add(reader.GetString(0));
-                    }
-                }
-                Assert.Equal(new[] { "10000", "40000" }, numbers);
-            }
+            var numbers = AdoNetCoreTests.FirstColumn(new D365BCConnection(D365BCConnectionDetails.BuildConnectionString(Details())),
+                "SELECT [1],[2] FROM [18] WHERE [2] LIKE 'A*'");
+            Assert.Equal(new[] { "10000", "40000" }, numbers);
         }
 
         [Fact]

@@ -154,21 +154,9 @@ namespace MELMETIX.Tests
         [Fact]
         public void ConnectionReturnsTheRowsInTheOrderOfOrderByDescending()
         {
-            using (var connection = new AX7Connection(new D365ConnectionStringBuilder().BuildConnectionString(Details())))
-            using (var command = connection.CreateCommand())
-            {
-                connection.Open();
-                command.CommandText = "SELECT [ACCOUNTNUM],[NAME] FROM [CUSTTABLE] WHERE [BLOCKED] = 0 ORDER BY [NAME] DESC";
-                var accounts = new List<string>();
-                using (var reader = command.ExecuteReader())
-                {
-                    while (reader.Read())
-                    {
-                        accounts.Add(reader.GetString(0));
-                    }
-                }
-                Assert.Equal(new[] { "US-004", "US-001", "US-002" }, accounts);
-            }
+            var accounts = AdoNetCoreTests.FirstColumn(new AX7Connection(new D365ConnectionStringBuilder().BuildConnectionString(Details())),
+                "SELECT [ACCOUNTNUM],[NAME] FROM [CUSTTABLE] WHERE [BLOCKED] = 0 ORDER BY [NAME] DESC");
+            Assert.Equal(new[] { "US-004", "US-001", "US-002" }, accounts);
         }
 
         // A reply blob: one leading character the parser drops, the payload, gzip, base64.

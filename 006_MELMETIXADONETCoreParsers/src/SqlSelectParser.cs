@@ -94,29 +94,27 @@ namespace MELMETIX.ADONET.Core.Parsers
 
         private Criteria ReadOrCondition()
         {
-            var criteria = ReadAndCondition();
-            while (TryKeyword("OR"))
-            {
-                criteria = new ComplexCriteria
-                {
-                    LeftCriteria = criteria,
-                    Operator = ComplexCriteriaOperator.Or,
-                    RightCriteria = ReadAndCondition()
-                };
-            }
-            return criteria;
+            return ReadJoined("OR", ComplexCriteriaOperator.Or, ReadAndCondition);
         }
 
         private Criteria ReadAndCondition()
         {
-            var criteria = ReadCondition();
-            while (TryKeyword("AND"))
+            return ReadJoined("AND", ComplexCriteriaOperator.And, ReadCondition);
+        }
+
+        /// <summary>
+        /// Conditions read by readPart, joined by the keyword, nested to the left.
+        /// </summary>
+        private Criteria ReadJoined(string keyword, ComplexCriteriaOperator @operator, Func<Criteria> readPart)
+        {
+            var criteria = readPart();
+            while (TryKeyword(keyword))
             {
                 criteria = new ComplexCriteria
                 {
                     LeftCriteria = criteria,
-                    Operator = ComplexCriteriaOperator.And,
-                    RightCriteria = ReadCondition()
+                    Operator = @operator,
+                    RightCriteria = readPart()
                 };
             }
             return criteria;
