@@ -73,7 +73,8 @@ namespace MELMETIX.Tests
 
         public static Form Open(Type uiType, Package package, out List<string> messages)
         {
-            // The designer creates and initializes the UI before Edit shows the form.
+            // The designer creates and initializes the UI before Edit shows the form; the host's CreateUI
+            // also turns off WinForms' synchronization context, which the handlers' service calls need.
             Host.CreateComponentUI(package);
             var formType = uiType.Assembly.GetType(uiType.FullName + "Form");
             Form form = null;
