@@ -5,7 +5,7 @@ using System.Linq;
 namespace MELMETIX.ADONET.Shared.Helpers
 {
     /// <summary>
-    /// Finds principals of type T whose SAM account name contains entryName. T must have a public
+    /// Finds principals of type T whose SAM account name equals entryName. T must have a public
     /// constructor taking a PrincipalContext.
     /// </summary>
     public static class DirectorySearcher<T> where T : Principal
@@ -23,11 +23,10 @@ namespace MELMETIX.ADONET.Shared.Helpers
             using (pc)
             using (var userPrincipal = (T) Activator.CreateInstance(typeof(T), new object[] {pc}))
             {
-                // Wildcards on both sides make this a substring match, so several accounts can
-                // come back.
-                userPrincipal.SamAccountName = "*" + entryName + "*";
+                userPrincipal.SamAccountName = entryName;
                 using (var searcher = new PrincipalSearcher(userPrincipal))
-                    return searcher.FindAll().OfType<T>().ToArray();
+                using (var results = searcher.FindAll())
+                    return results.OfType<T>().ToArray();
             }
         }
     }

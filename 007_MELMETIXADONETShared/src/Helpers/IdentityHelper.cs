@@ -36,8 +36,7 @@ namespace MELMETIX.ADONET.Shared.Helpers
             catch (Exception ex)
             {
                 LOG.Error(ex);
-                // This fallback returns the thread principal's name, not a SID.
-                return Thread.CurrentPrincipal.Identity.Name;
+                return string.Empty;
             }
         }
 
@@ -68,15 +67,15 @@ namespace MELMETIX.ADONET.Shared.Helpers
         }
 
         /// <summary>
-        /// The name passed in is the full identity name, often with a domain prefix, wrapped in
-        /// wildcards. Domain lookup failures retry against the local machine, and any other failure
+        /// The name passed in is the identity name without its domain prefix, matched exactly.
+        /// Domain lookup failures retry against the local machine, and any other failure
         /// gives an empty string after logging at Info level.
         /// </summary>
         public static string GetCurrentSid<T>(BaseLogger<T> LOG)
         {
             try
             {
-                var accountName = GetCurrentIdentityName(LOG);
+                var accountName = GetCurrentIdentityName(LOG).Split('\\').Last();
                 var domainName = GetCurrentDomainName(LOG);
                 UserPrincipal[] userPrincipals;
 
@@ -102,9 +101,9 @@ namespace MELMETIX.ADONET.Shared.Helpers
 
                 if (userPrincipals.Any())
                 {
-                    // With wildcard matching, the first hit is returned even if several accounts
-                    // match.
-                    return userPrincipals.First().Sid.ToString();
+                    // The name is matched exactly, so at most one account comes back.
+                    using (var userPrincipal = userPrincipals.First())
+                        return userPrincipal.Sid.ToString();
                 }
             }
             catch (Exception ex)

@@ -31,21 +31,22 @@ namespace MELMETIX.ADONET.Shared.Providers
         /// </summary>
         public void Write(string manufacturer, string productName, string key, string value)
         {
-            Registry.LocalMachine.OpenSubKey("SOFTWARE", true)
-                .CreateIfNullAndReturnIt(manufacturer)
-                .CreateIfNullAndReturnIt(productName)
-                .SetValue(key, value);
+            using (var softwareKey = Registry.LocalMachine.OpenSubKey("SOFTWARE", true))
+            using (var manufacturerKey = softwareKey.CreateIfNullAndReturnIt(manufacturer))
+            using (var productKey = manufacturerKey.CreateIfNullAndReturnIt(productName))
+                productKey.SetValue(key, value);
         }
 
         private string ReadFromRegistry(string keyName, string valueName, RegistryHive registryHive,
             RegistryView registryView)
         {
-            var baseKey = RegistryKey.OpenBaseKey(registryHive, registryView);
-            baseKey = baseKey.OpenSubKey(keyName);
-
-            if (baseKey?.GetValue(valueName) != null)
-                return baseKey.GetValue(valueName).ToString();
-            return null;
+            using (var baseKey = RegistryKey.OpenBaseKey(registryHive, registryView))
+            using (var subKey = baseKey.OpenSubKey(keyName))
+            {
+                if (subKey?.GetValue(valueName) != null)
+                    return subKey.GetValue(valueName).ToString();
+                return null;
+            }
         }
     }
 }

@@ -149,18 +149,22 @@ namespace MELMETIX.ADONET.Shared.Providers
             var imagePathWow64 = string.Empty;
             var imagePath = string.Empty;
 
-            var baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-            baseKey = baseKey.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\ANTserver");
-            if (baseKey != null)
+            using (var baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            using (var serviceKey64 = baseKey.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\ANTserver"))
             {
-                imagePathWow64 = baseKey.GetValue("ImagePath").ToString();
+                if (serviceKey64 != null)
+                {
+                    imagePathWow64 = serviceKey64.GetValue("ImagePath").ToString();
+                }
             }
 
-            var baseKey32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-            baseKey32 = baseKey32.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\ANTserver");
-            if (baseKey32 != null)
+            using (var baseKey32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+            using (var serviceKey32 = baseKey32.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\ANTserver"))
             {
-                imagePath = baseKey32.GetValue("ImagePath").ToString();
+                if (serviceKey32 != null)
+                {
+                    imagePath = serviceKey32.GetValue("ImagePath").ToString();
+                }
             }
 
             if (!string.IsNullOrWhiteSpace(imagePathWow64))

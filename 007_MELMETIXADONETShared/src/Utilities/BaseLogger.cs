@@ -142,10 +142,11 @@ namespace MELMETIX.ADONET.Shared.Utilities
         {
             message = AppendEntryAssemblyVersion(message);
 
-            // Fatal raises the repository threshold to All first, so it is written even when Setup
-            // switched logging off.
+            // Fatal raises the repository threshold to All for this call and then restores it, so
+            // it is written even when Setup switched logging off.
             ExecuteInValidApplicationName(() =>
             {
+                var threshold = ((Logger) _log.Logger).Repository.Threshold;
                 ((Logger) _log.Logger).Repository.Threshold = Level.All;
                 if (exception == null)
                 {
@@ -156,14 +157,15 @@ namespace MELMETIX.ADONET.Shared.Utilities
                     SendExceptionToTelemetryAsync(exception, ExceptionLevel.Fatal);
                     _log.Fatal(message, exception);
                 }
+                ((Logger) _log.Logger).Repository.Threshold = threshold;
             });
         }
 
         /// <summary>
         /// Runs the action with the event log appender's source name set to this logger's
         /// application name, and restores the previous name in finally even if the action throws.
-        /// The swap is not synchronized, so concurrent calls from loggers with different names can
-        /// see each other's source name.
+        /// The swap is made under a lock shared by all loggers, so concurrent calls from loggers
+        /// with different names do not see each other's source name.
         /// </summary>
         private void ExecuteInValidApplicationName(Action action)
         {
@@ -172,6 +174,7 @@ namespace MELMETIX.ADONET.Shared.Utilities
                 .OfType<EventLogAppender>()
                 .FirstOrDefault();
             string validApplicationName = "";
+            lock (typeof(BaseLogger<>))
             try
             {
                 if (eventLogAppender != null)
@@ -221,17 +224,35 @@ namespace MELMETIX.ADONET.Shared.Utilities
         private void SendToTelemetry(Exception exception, ExceptionLevel exceptionLevel)
         {
             var proxy = _channelFactory.CreateChannel();
-            var report = GenerateReport(exceptionLevel);
-            report.Exception = CollectExceptions(exception);
-            proxy.Log(report);
+            try
+            {
+                var report = GenerateReport(exceptionLevel);
+                report.Exception = CollectExceptions(exception);
+                proxy.Log(report);
+                ((IClientChannel) proxy).Close();
+            }
+            catch
+            {
+                ((IClientChannel) proxy).Abort();
+                throw;
+            }
         }
 
         private void SendToTelemetry(ReportException exception, ExceptionLevel exceptionLevel)
         {
             var proxy = _channelFactory.CreateChannel();
-            var report = GenerateReport(exceptionLevel);
-            report.Exception = exception;
-            proxy.Log(report);
+            try
+            {
+                var report = GenerateReport(exceptionLevel);
+                report.Exception = exception;
+                proxy.Log(report);
+                ((IClientChannel) proxy).Close();
+            }
+            catch
+            {
+                ((IClientChannel) proxy).Abort();
+                throw;
+            }
         }
 
         /// <summary>
