@@ -153,6 +153,22 @@ namespace MELMETIX.Tests
         }
 
         [Fact]
+        public void ConnectionSendsEachAndJoinedConditionWholeAndRefusesOr()
+        {
+            D365BCConnection Connection() => new D365BCConnection(D365BCConnectionDetails.BuildConnectionString(Details()));
+            Assert.Equal(new[] { "10000", "40000" }, AdoNetCoreTests.FirstColumn(Connection(), "SELECT [1] FROM [18] WHERE ([7] = 'Atlanta') AND [2] <> 'Salt and Pepper'"));
+            var error = Assert.ThrowsAny<Exception>(() => AdoNetCoreTests.FirstColumn(Connection(), "SELECT [1] FROM [18] WHERE [7] = 'Atlanta' OR [7] = 'Miami'"));
+            Assert.Contains("OR is not supported", error.InnerException?.Message ?? error.Message);
+        }
+
+        [Fact]
+        public void DetailsThatDifferOnlyInTheBatchSizeAreNotEqual()
+        {
+            Assert.Equal(Details("2"), Details("2"));
+            Assert.NotEqual(Details("0"), Details("2"));
+        }
+
+        [Fact]
         public void ServiceTypesMapToColumnTypesAndTextConvertsInvariantly()
         {
             Assert.Equal(typeof(int), D365BCTypeResolver.ConvertD365BCDataTypeToTableType("Integer"));

@@ -116,7 +116,11 @@ namespace MELMETIX.Tests
             using (var form = OpenFo(package))
             {
                 Fill(form, FoBoxes, good);
-                Dialogs.Field<TextBox>(form, "txtAosUri").Text = "";
+                var aosUri = Dialogs.Field<TextBox>(form, "txtAosUri");
+                aosUri.Text = "";
+                Assert.Equal(new[] { "Please enter a valid AOS Uri" }, Dialogs.Messages(() => Dialogs.Click(form, "buttonOK_Click")));
+                // left blank, the box shows its grey hint, which is no value either
+                form.OnFocusLost(aosUri, EventArgs.Empty);
                 Assert.Equal(new[] { "Please enter a valid AOS Uri" }, Dialogs.Messages(() => Dialogs.Click(form, "buttonOK_Click")));
                 Assert.NotEqual(DialogResult.OK, form.DialogResult);
             }
@@ -175,7 +179,11 @@ namespace MELMETIX.Tests
             using (var form = OpenBc(package))
             {
                 Fill(form, BcBoxes, good);
-                Dialogs.Field<TextBox>(form, "txtAosUri").Text = "";
+                var aosUri = Dialogs.Field<TextBox>(form, "txtAosUri");
+                aosUri.Text = "";
+                Assert.Equal(new[] { "Please enter a valid AOS Uri" }, Dialogs.Messages(() => Dialogs.Click(form, "ButtonOK_Click")));
+                // left blank, the box shows its placeholder, which is no value either
+                form.OnFocusLost(aosUri, EventArgs.Empty);
                 Assert.Equal(new[] { "Please enter a valid AOS Uri" }, Dialogs.Messages(() => Dialogs.Click(form, "ButtonOK_Click")));
                 Assert.NotEqual(DialogResult.OK, form.DialogResult);
 

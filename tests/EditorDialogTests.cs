@@ -60,6 +60,10 @@ namespace MELMETIX.Tests
             Assert.Equal(-1, managers.SelectedIndex);
             Assert.EndsWith("Connection manager is not selected! Please, select a connection manager from a list.", Assert.Single(form.Press(loadHandler)));
 
+            // a first choice whose service does not answer, then the chosen one, which lists its tables
+            package.Connection.Properties["AosUri"].SetValue(package.Connection, "https://localhost:1");
+            managers.SelectedItem = package.Connection;
+            Assert.Single(form.Press(loadHandler));
             form.LoadTable(loadHandler, chosen, table, column);
             Assert.Empty(form.Press(okHandler));
             Assert.Equal(chosen.ID, package.MetaData.RuntimeConnectionCollection[0].ConnectionManagerID);

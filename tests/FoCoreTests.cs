@@ -152,11 +152,14 @@ namespace MELMETIX.Tests
         }
 
         [Fact]
-        public void ConnectionReturnsTheRowsInTheOrderOfOrderByDescending()
+        public void ConnectionReturnsTheRowsInTheOrderOfOrderByDescendingAndRefusesOr()
         {
-            var accounts = AdoNetCoreTests.FirstColumn(new AX7Connection(new D365ConnectionStringBuilder().BuildConnectionString(Details())),
-                "SELECT [ACCOUNTNUM],[NAME] FROM [CUSTTABLE] WHERE [BLOCKED] = 0 ORDER BY [NAME] DESC");
+            AX7Connection Connection() => new AX7Connection(new D365ConnectionStringBuilder().BuildConnectionString(Details()));
+            var accounts = AdoNetCoreTests.FirstColumn(Connection(), "SELECT [ACCOUNTNUM],[NAME] FROM [CUSTTABLE] WHERE [BLOCKED] = 0 ORDER BY [NAME] DESC");
             Assert.Equal(new[] { "US-004", "US-001", "US-002" }, accounts);
+            // the service ANDs its criteria, so an OR is refused rather than dropped
+            var error = Assert.ThrowsAny<Exception>(() => AdoNetCoreTests.FirstColumn(Connection(), "SELECT [ACCOUNTNUM] FROM [CUSTTABLE] WHERE [BLOCKED] = 1 OR [NAME] = 'x'"));
+            Assert.Contains("OR is not supported", error.InnerException?.Message ?? error.Message);
         }
 
         // A reply blob: one leading character the parser drops, the payload, gzip, base64.

@@ -145,7 +145,7 @@ namespace MELMETIX.Tests
             });
             Assert.Equal((DataType.DT_WSTR, 60, 0, 0), Shape("NAME"));
             Assert.Equal((DataType.DT_R8, 0, 0, 0), Shape("CREDITMAX"));
-            Assert.Equal((DataType.DT_NUMERIC, 0, 8, 6), Shape("AMOUNT"));
+            Assert.Equal((DataType.DT_NUMERIC, 0, 38, 6), Shape("AMOUNT"));
             var nameId = Find("NAME").ID;
             var creditExternalId = Find("CREDITMAX").ExternalMetadataColumnID;
 
@@ -181,7 +181,7 @@ namespace MELMETIX.Tests
         public void BcReaderDataMapsTypesToBufferColumnsOfItsOwnShapes()
         {
             var data = new D365BCDataReaderData();
-            Assert.Equal(DataType.DT_I1, data.DataRecordTypeToBufferType(typeof(byte)));
+            Assert.Equal(DataType.DT_UI1, data.DataRecordTypeToBufferType(typeof(byte)));
             Assert.Equal(DataType.DT_NUMERIC, data.DataRecordTypeToBufferType(typeof(double)));
             Assert.Equal(DataType.DT_DBTIMESTAMP, data.DataRecordTypeToBufferType(D365BCDataReaderData.GetDataType("System.DateTime")));
             Assert.Equal(DataType.DT_WSTR, data.DataRecordTypeToBufferType(typeof(char)));

@@ -154,30 +154,30 @@ namespace MELMETIX.SSIS.CustomTasks.ConnectionDynamics365FO
 
         /// <summary>
         /// Checks run in field order, and each is skipped once one has failed, so only the first
-        /// problem is reported. Empty means zero length, so whitespace passes.
+        /// problem is reported. Empty means zero length or the grey hint, so whitespace passes.
         /// </summary>
         private ErrorObject ValidateServerInfo()
         {
             var error = new ErrorObject();
             error.SetError(false, null);
 
-            if (!error.IsError && string.IsNullOrEmpty(txtAosUri.Text))
+            if (!error.IsError && string.IsNullOrEmpty(ValueOf(txtAosUri)))
             {
                 error.SetError(true, "Please enter a valid AOS Uri");
             }
-            if (!error.IsError && string.IsNullOrEmpty(txtAdResource.Text))
+            if (!error.IsError && string.IsNullOrEmpty(ValueOf(txtAdResource)))
             {
                 error.SetError(true, "Please enter a valid Active Directory Resource");
             }
-            if (!error.IsError && string.IsNullOrEmpty(txtAdTenant.Text))
+            if (!error.IsError && string.IsNullOrEmpty(ValueOf(txtAdTenant)))
             {
                 error.SetError(true, "Please enter a valid Active Directory Tenant");
             }
-            if (!error.IsError && string.IsNullOrEmpty(txtClientAppId.Text))
+            if (!error.IsError && string.IsNullOrEmpty(ValueOf(txtClientAppId)))
             {
                 error.SetError(true, "Please enter a valid Active Directory App ID");
             }
-            if (!error.IsError && string.IsNullOrEmpty(txtClientAppSecret.Text))
+            if (!error.IsError && string.IsNullOrEmpty(ValueOf(txtClientAppSecret)))
             {
                 error.SetError(true, "Please enter a valid Active Directory App Secret");
             }
@@ -217,6 +217,15 @@ namespace MELMETIX.SSIS.CustomTasks.ConnectionDynamics365FO
         }
 
         /// <summary>
+        /// A box that shows its grey hint holds no value. The server and batch size boxes are not
+        /// read through this.
+        /// </summary>
+        private string ValueOf(TextBox textBox)
+        {
+            return _placeholderTexts.ContainsKey(textBox.Name) && _placeholderTexts[textBox.Name] == textBox.Text ? string.Empty : textBox.Text;
+        }
+
+        /// <summary>
         /// Same field mapping as the connection manager's own builder, but the values are read from
         /// the text boxes.
         /// </summary>
@@ -225,11 +234,11 @@ namespace MELMETIX.SSIS.CustomTasks.ConnectionDynamics365FO
             var connectionDetails = new D365ConnectionDetails()
             {
                 Company = txtCompany.Text,
-                AosUri = txtAosUri.Text,
-                AdResource = txtAdResource.Text,
-                AdTenant = txtAdTenant.Text,
-                AdClientAppId = txtClientAppId.Text,
-                AdClientAppSecret = txtClientAppSecret.Text,
+                AosUri = ValueOf(txtAosUri),
+                AdResource = ValueOf(txtAdResource),
+                AdTenant = ValueOf(txtAdTenant),
+                AdClientAppId = ValueOf(txtClientAppId),
+                AdClientAppSecret = ValueOf(txtClientAppSecret),
                 AntServer = txtMelmetixServer.Text,
                 RecIdBatchSize = txtRecIdBatchSize.Text
             };

@@ -165,7 +165,8 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365FO
                     if (colInfo.BufferColumnIndex != -1)
                     {
                         object itemValue = item;
-                        if (itemValue == null)
+                        // A DataTable holds a missing value as DBNull.
+                        if (itemValue == null || itemValue is DBNull)
                             buffer.SetNull(colInfo.BufferColumnIndex);
                         else
                             buffer[colInfo.BufferColumnIndex] = itemValue;
@@ -250,8 +251,9 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365FO
         }
 
         /// <summary>
-        /// The returned index is the column's position in the output column collection, not a
-        /// buffer index from FindColumnByLineageID, and -1 means no output column has this name.
+        /// The returned index is the buffer index that PreExecute found by lineage for the column
+        /// at this position of the output column collection, and -1 means no output column has
+        /// this name.
         /// </summary>
         private ColumnInfo FindOutputColumnIndex(string columnName)
         {
@@ -262,7 +264,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365FO
             {
                 if (column.Name == columnName)
                 {
-                    colInfo.BufferColumnIndex = colDestIndex;
+                    colInfo.BufferColumnIndex = ((ColumnInfo)_columnInformation[colDestIndex]).BufferColumnIndex;
                     colInfo.ColumnName = column.Name;
                     colInfo.Length = column.Length;
                     // Throws when the query no longer lists a column that still exists in the
@@ -331,7 +333,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365FO
                 dataType = PipelineComponent.ConvertBufferDataTypeToFitManaged(dataType, ref bForceComplexConversion);
 
                 int outputLength = 0;
-                int outputPrecision = 8;
+                int outputPrecision = 38;
                 int outputScale = 8;
                 int codePage = 0;
                 switch (dataType)
@@ -357,8 +359,8 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365FO
                     case Microsoft.SqlServer.Dts.Runtime.Wrapper.DataType.DT_NUMERIC:
                         outputLength = 0;
                         codePage = 0;
-                        // Precision and scale start at 8, so these caps never take effect and
-                        // DT_NUMERIC columns always get precision 8 and scale 8.
+                        // Precision starts at 38 and scale at 8, which the cap lowers, so
+                        // DT_NUMERIC columns always get precision 38 and scale 6.
                         if (outputPrecision > 38)
                             outputPrecision = 38;
                         if (outputScale > 6)

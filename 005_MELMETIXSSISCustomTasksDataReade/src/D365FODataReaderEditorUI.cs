@@ -30,15 +30,16 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365FO
         {
             // The form gets the metadata captured in Initialize; that metadata is null if Edit is
             // called before Initialize.
-            var editor = new D365FODataReaderEditorUIForm(cons, vars, this._metadata);
-
-            // Only an OK result tells the designer that the component changed; any other result
-            // reports no change.
-            if (editor.ShowDialog(parentWindow) == DialogResult.OK)
+            using (var editor = new D365FODataReaderEditorUIForm(cons, vars, this._metadata))
             {
-                return true;
+                // Only an OK result tells the designer that the component changed; any other result
+                // reports no change.
+                if (editor.ShowDialog(parentWindow) == DialogResult.OK)
+                {
+                    return true;
+                }
+                return false;
             }
-            return false;
 
         }
 

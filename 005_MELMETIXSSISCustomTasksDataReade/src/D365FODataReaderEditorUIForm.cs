@@ -184,7 +184,10 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365FO
         {
             // SelectedItem is null while no table is chosen, and the null name is passed on.
             string tableName = (cbxTables.SelectedItem as AxTableInfo)?.Name;
-            ReadAttributes(tableName);
+            ErrorObject errorObject = ReadAttributes(tableName);
+            // Thrown so that LogErrorWrapper shows why the columns could not be listed.
+            if (errorObject.IsError)
+                throw new Exception(errorObject.ErrorText);
             AxTableInfo tableInfo = _dataProvider.GetTableInfo(tableName);
             // A null table info hides the notice.
             lblIsValidTimeStateTableNotification.Visible = tableInfo?.IsValidTimeStateTable ?? false;
@@ -474,19 +477,31 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365FO
             ErrorObject errorObject = DeserializeTableName(query);
 
             if (errorObject.IsError)
+            {
+                Cursor = Cursors.Default;
                 return errorObject; // exit if their is an error, no need to continue.
+            }
 
             errorObject = DeserializeColumnNames(query);
             if (errorObject.IsError)
+            {
+                Cursor = Cursors.Default;
                 return errorObject; // exit if their is an error, no need to continue.
+            }
 
             errorObject = DeserializeFilterConditions(query);
             if (errorObject.IsError)
+            {
+                Cursor = Cursors.Default;
                 return errorObject; // exit if their is an error, no need to continue.
+            }
 
             errorObject = DeserializeValidTimeState(query);
             if (errorObject.IsError)
+            {
+                Cursor = Cursors.Default;
                 return errorObject; // exit if their is an error, no need to continue.
+            }
 
             Cursor = Cursors.Default;
             return errorObject;

@@ -229,13 +229,13 @@ namespace MELMETIX.SSIS.CustomTasks.ConnectionDynamics365BC
 
       // Each check is guarded by !IsError, so only the first failing field is reported, in this
       // order.
-      if (!connectionError.IsError && string.IsNullOrEmpty(txtAosUri.Text))
+      if (!connectionError.IsError && string.IsNullOrEmpty(ValueOf(txtAosUri)))
         connectionError.SetError(true, "Please enter a valid AOS Uri");
-      if (!connectionError.IsError && string.IsNullOrEmpty(txtUsername.Text))
+      if (!connectionError.IsError && string.IsNullOrEmpty(ValueOf(txtUsername)))
         connectionError.SetError(true, "Please enter a valid username");
-      if (!connectionError.IsError && string.IsNullOrEmpty(txtPassword.Text))
+      if (!connectionError.IsError && string.IsNullOrEmpty(ValueOf(txtPassword)))
         connectionError.SetError(true, "Please enter a web service access key");
-      if (!connectionError.IsError && string.IsNullOrEmpty(txtTenant.Text))
+      if (!connectionError.IsError && string.IsNullOrEmpty(ValueOf(txtTenant)))
         connectionError.SetError(true, "Please enter a valid tenant ID");
       if (!connectionError.IsError)
       {
@@ -281,16 +281,26 @@ namespace MELMETIX.SSIS.CustomTasks.ConnectionDynamics365BC
       this.ConnectionManager.Properties["MELMETIXServer"].SetValue(this.ConnectionManager, txtAntServer.Text);
     }
 
+    /// <summary>
+    /// A box that shows its placeholder description holds no value. The batch size and server
+    /// boxes are not read through this, as their placeholders "0" and "localhost" are their
+    /// default values.
+    /// </summary>
+    private string ValueOf(TextBox textBox)
+    {
+      return _placeholderTexts.ContainsKey(textBox.Name) && _placeholderTexts[textBox.Name] == textBox.Text ? string.Empty : textBox.Text;
+    }
+
     // add new element in case of adding new element to the connection
     private D365BCConnectionDetails GetConnectionDetails()
     {
       return new D365BCConnectionDetails
       {
         Company = txtCompany.Text,
-        AosUri = txtAosUri.Text,
-        Username = txtUsername.Text,
-        Tenant = txtTenant.Text,
-        Password = txtPassword.Text,
+        AosUri = ValueOf(txtAosUri),
+        Username = ValueOf(txtUsername),
+        Tenant = ValueOf(txtTenant),
+        Password = ValueOf(txtPassword),
         RecIdBatchSize = txtRecIdBatchSize.Text,
         MELMETIXServer = txtAntServer.Text
       };

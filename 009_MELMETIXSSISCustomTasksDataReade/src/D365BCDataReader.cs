@@ -163,7 +163,8 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
                         {
                             var x3 = value;
 
-                            if (x3 == null)
+                            // A DataTable holds a missing value as DBNull.
+                            if (x3 == null || x3 is DBNull)
                             {
                                 buffer.SetNull(bufferIndex);
                             }
@@ -258,12 +259,13 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
 
             bool found = false;
             
-            // The counted position is used as the buffer column index.
+            // The counted position finds the column's entry that PreExecute cached, which holds
+            // its buffer index found by lineage ID.
             foreach (IDTSOutputColumn100 column in ComponentMetaData.OutputCollection[0].OutputColumnCollection)
             {
                 if (column.Name == columnName)
                 {
-                    colInfo.BufferColumnIndex = bufferColumnIndex;
+                    colInfo.BufferColumnIndex = ((ColumnInfo)_columnInformation[bufferColumnIndex]).BufferColumnIndex;
                     colInfo.ColumnName = column.Name;
                     colInfo.Length = column.Length;
                     colInfo.ColumnType = D365BCDataReaderData.GetDataType(_query.TryGetColumn(column.Name).Type);

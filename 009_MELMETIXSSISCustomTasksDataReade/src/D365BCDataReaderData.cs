@@ -25,7 +25,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
                     DT = DataType.DT_WSTR;
                     break;
                 case "System.Byte":
-                    DT = DataType.DT_I1;
+                    DT = DataType.DT_UI1;
                     break;
                 case "System.DateTime":
                     DT = DataType.DT_DBTIMESTAMP;

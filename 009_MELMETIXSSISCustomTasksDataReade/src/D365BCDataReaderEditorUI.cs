@@ -33,12 +33,14 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
         /// </summary>
         public bool Edit(IWin32Window parentWindow, Variables vars, Connections cons)
         {
-            D365BCDataReaderEditorUIForm form = new D365BCDataReaderEditorUIForm(cons, vars, _metadata);
-            if (form.ShowDialog(parentWindow) == DialogResult.OK)
+            using (D365BCDataReaderEditorUIForm form = new D365BCDataReaderEditorUIForm(cons, vars, _metadata))
             {
-                return true;
+                if (form.ShowDialog(parentWindow) == DialogResult.OK)
+                {
+                    return true;
+                }
+                return false;
             }
-            return false;
         }
 
 

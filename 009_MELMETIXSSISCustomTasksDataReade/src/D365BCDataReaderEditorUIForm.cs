@@ -119,7 +119,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
             LogErrorWrapper(() =>
             {
                 var tableName = (cbxTables.SelectedItem as D365BCTableInfo)?.Name;
-                ReadAttributes(tableName);
+                return ReadAttributes(tableName);
             });
         }
 
@@ -314,6 +314,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
 
             if (result.IsError)
             {
+                Cursor = Cursors.Default;
                 return result;
             }
 
@@ -321,6 +322,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
 
             if (result.IsError)
             {
+                Cursor = Cursors.Default;
                 return result;
             }
 
@@ -328,6 +330,7 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
 
             if (result.IsError)
             {
+                Cursor = Cursors.Default;
                 return result;
             }
 
@@ -561,11 +564,17 @@ namespace MELMETIX.SSIS.CustomTasks.DataReaderDynamics365BC
 
         /// <summary>
         /// _manager is re-read from the combo on every call and must be set, or this throws. The
-        /// provider is acquired on first use and kept in _dataProvider.
+        /// provider is acquired on first use, and again after another manager is chosen, and kept
+        /// in _dataProvider.
         /// </summary>
         private D365BCDataProvider EnsureDataProvider()
         {
-            _manager = cbxConnectionManagers.SelectedItem as ConnectionManager;
+            var manager = cbxConnectionManagers.SelectedItem as ConnectionManager;
+            if (manager != _manager)
+            {
+                _dataProvider = null;
+            }
+            _manager = manager;
             if (_manager == null)
             {
                 throw new Exception(

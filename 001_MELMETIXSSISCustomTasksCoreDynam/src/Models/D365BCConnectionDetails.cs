@@ -81,6 +81,7 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Models
                 && string.Equals(Password, other.Password)
                 && string.Equals(BaseUri, other.BaseUri)
                 && string.Equals(Tenant, other.Tenant)
+                && string.Equals(RecIdBatchSize, other.RecIdBatchSize)
                 && string.Equals(MELMETIXServer, other.MELMETIXServer);
         }
 

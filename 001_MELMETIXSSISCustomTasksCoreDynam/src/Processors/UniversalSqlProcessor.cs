@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using MELMETIX.ADONET.Core.Interfaces;
 using MELMETIX.ADONET.Core.Models.SqlParser;
 using MELMETIX.ADONET.Core.Models.SqlParser.Criterias;
@@ -44,11 +45,10 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Processors
             {
                 case ComplexCriteriaOperator.And:
                     return "{0} and {1}";
+                // The service applies every filter of its list, so it can only AND conditions.
                 case ComplexCriteriaOperator.Or:
-                    return "{0} or {1}";
-                // NOT takes a single operand, so its template holds only {0}.
                 case ComplexCriteriaOperator.Not:
-                    return "not {0}";
+                    throw new System.NotSupportedException("The service joins its filters with AND only; " + @operator.ToString().ToUpper() + " is not supported.");
                 default:
                     throw new System.NotSupportedException();
             }
@@ -82,10 +82,11 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Processors
                 this.result.Append(ProcessFilter(select.Where.Criteria));
             }
 
-            // Splitting on the joining words keeps the conditions but not the words, e.g. "A;=1
-            // and B;>2" gives ["A;=1", "B;>2"]. With no criteria the list holds one empty string.
-            result.Filters = this.result.ToString()
-                .Split(new[] { " and ", " or ", "not " }, System.StringSplitOptions.None).ToList();
+            // Splitting on the joining words outside quoted values keeps the conditions but not the
+            // words, e.g. "A;=1 and B;>2" gives ["A;=1", "B;>2"], and the flat list drops grouping
+            // parentheses. With no criteria the list holds one empty string.
+            result.Filters = Regex.Split(this.result.ToString(), "(?: and | or |not )(?=(?:[^']*'[^']*')*[^']*$)")
+                .Select(filter => filter.Trim('(', ')')).ToList();
 
             return result;
         }
@@ -163,13 +164,13 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Processors
                         return "'" + dateValue.ToString("yyyyMMdd") + "'";
                     }
 
-                // Floating and decimal values use "N1": one decimal place with group separators
-                // from the current culture, e.g. 1234.56 gives "1,234.6" under en-US.
+                // Floating and decimal values keep all their digits, with no group separators and
+                // a point on any culture, e.g. 1234.56 gives "1234.56".
                 case double _:
                 case decimal _:
                 case float _:
                     {
-                        return System.Convert.ToDecimal(value).ToString("N1");
+                        return System.Convert.ToDecimal(value).ToString(System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                 default:

@@ -50,7 +50,12 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Readers
 
         internal List<D365BCColumn> GetColumnsInternal() => GetColumns();
 
-        protected override List<D365BCColumn> GetColumns() =>
-            D365BCDataServiceProviderFactory.GetColumnsInfos(D365BCDataServiceProviderFactory.Create(Settings).RequestColumnData(TableName));
+        protected override List<D365BCColumn> GetColumns()
+        {
+            using (var provider = D365BCDataServiceProviderFactory.Create(Settings))
+            {
+                return D365BCDataServiceProviderFactory.GetColumnsInfos(provider.RequestColumnData(TableName));
+            }
+        }
     }
 }

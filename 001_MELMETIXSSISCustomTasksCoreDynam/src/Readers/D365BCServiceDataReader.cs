@@ -55,8 +55,8 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Readers
                     {
                         serviceData = new D365BCServiceData(columnMetadataarray);
                     }
-                    // An empty page ends the loop, unless the reply's IsLastPage flag says more
-                    // pages follow.
+                    // An empty page ends the loop, whatever the reply's IsLastPage flag says: no
+                    // rows follow it, and a single-request provider would ask for it again.
                     if (values != null && values.Count > 0)
                     {
                         serviceData.Data.AddRange(values);
@@ -68,9 +68,8 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Readers
                         isLastPage = true;
                     }
 
-                    // When Values is non-null, the server's IsLastPage flag overrides the
-                    // empty-page check, so an empty page with IsLastPage false keeps looping.
-                    isLastPage = resultData.Values != null ? resultData.IsLastPage : isLastPage;
+                    // Otherwise the server's IsLastPage flag decides whether more pages follow.
+                    isLastPage = isLastPage || (resultData.Values != null && resultData.IsLastPage);
                 } while (!isLastPage);
 
                 var dataTableCreator = D365BCDataTableCreator.CreateFromQueryLightForD365BCData();

@@ -24,7 +24,12 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Readers
 
         internal List<D365BCTableInfo> GetTablesInternal() => GetTables();
 
-        protected override List<D365BCTableInfo> GetTables() =>
-            D365BCDataServiceProviderFactory.GetTablesInfos(D365BCDataServiceProviderFactory.Create(Settings).RequestTablesData(Request.Query));
+        protected override List<D365BCTableInfo> GetTables()
+        {
+            using (var provider = D365BCDataServiceProviderFactory.Create(Settings))
+            {
+                return D365BCDataServiceProviderFactory.GetTablesInfos(provider.RequestTablesData(Request.Query));
+            }
+        }
     }
 }

@@ -83,7 +83,7 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Services
         public void Invoke()
         {
             // Uses the Method property. The constructor never sets it, and CleanLastInvoke sets it
-            // to empty, so AssertCanInvoke then throws unless a method name is passed.
+            // to empty, so AssertCanInvoke then throws while it is null or empty.
             Invoke(Method, true);
         }
 
@@ -119,7 +119,7 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Services
             }
 
             // Passing an explicit method name skips the check on the Method property.
-            if (methodName == "" && this.Method == string.Empty)
+            if (string.IsNullOrEmpty(methodName) && string.IsNullOrEmpty(this.Method))
             {
                 throw new ArgumentNullException("You tried to invoke a webservice without specifying the WebMethod.");
             }

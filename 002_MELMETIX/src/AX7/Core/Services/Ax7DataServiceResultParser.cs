@@ -127,8 +127,8 @@ namespace MELMETIX.AX7.Core.Services
                         {
                             var s = binaryReader.ReadString();
                             // An empty date becomes DateTime.MinValue instead of null. Non-empty
-                            // values are parsed with the current culture, unlike doubles.
-                            record[i] = !string.IsNullOrEmpty(s) ? DateTime.Parse(s) : DateTime.MinValue;
+                            // values are parsed with the invariant culture, like doubles.
+                            record[i] = !string.IsNullOrEmpty(s) ? DateTime.Parse(s, CultureInfo.InvariantCulture) : DateTime.MinValue;
                         }
                         else
                         {
@@ -258,7 +258,7 @@ namespace MELMETIX.AX7.Core.Services
                         else if (field.Type == DotNetTypes.DATE_TIME)
                         {
                             var s = binaryReader.ReadString();
-                            record[i] = !string.IsNullOrEmpty(s) ? DateTime.Parse(s) : DateTime.MinValue;
+                            record[i] = !string.IsNullOrEmpty(s) ? DateTime.Parse(s, CultureInfo.InvariantCulture) : DateTime.MinValue;
                         }
                         else
                         {

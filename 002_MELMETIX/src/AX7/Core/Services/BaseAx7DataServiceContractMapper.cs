@@ -191,8 +191,8 @@ namespace MELMETIX.AX7.Core.Services
         }
 
         /// <summary>
-        /// Walks only through AND nodes; order is left before right, which fixes the order of
-        /// criteria in the request.
+        /// Walks only through AND nodes, and refuses OR and NOT ones; order is left before right,
+        /// which fixes the order of criteria in the request.
         /// </summary>
         protected void TryFindCriteria(Criteria criteria, List<SimpleCriteria> listOfSimpleCriterias)
         {
@@ -202,6 +202,11 @@ namespace MELMETIX.AX7.Core.Services
             {
                 TryFindCriteria(complexCriteria.LeftCriteria, listOfSimpleCriterias);
                 TryFindCriteria(complexCriteria.RightCriteria, listOfSimpleCriterias);
+            }
+            // The service applies every criteria of its list, so it can only AND conditions.
+            else if (criteria is ComplexCriteria otherCriteria)
+            {
+                throw new NotSupportedException("The service joins its criteria with AND only; " + otherCriteria.Operator.ToString().ToUpper() + " is not supported.");
             }
         }
 
