@@ -82,10 +82,11 @@ namespace MELMETIX.SSIS.CustomTasks.CoreDynamics365BC.Core.Processors
                 this.result.Append(ProcessFilter(select.Where.Criteria));
             }
 
-            // Splitting on the joining words outside quoted values keeps the conditions but not the
-            // words, e.g. "A;=1 and B;>2" gives ["A;=1", "B;>2"], and the flat list drops grouping
-            // parentheses. With no criteria the list holds one empty string.
-            result.Filters = Regex.Split(this.result.ToString(), "(?: and | or |not )(?=(?:[^']*'[^']*')*[^']*$)")
+            // Splitting on the joining word outside quoted values keeps the conditions but not the
+            // word, e.g. "A;=1 and B;>2" gives ["A;=1", "B;>2"], and the flat list drops grouping
+            // parentheses. OR and NOT never get here, as the converter refuses them. With no
+            // criteria the list holds one empty string.
+            result.Filters = Regex.Split(this.result.ToString(), " and (?=(?:[^']*'[^']*')*[^']*$)")
                 .Select(filter => filter.Trim('(', ')')).ToList();
 
             return result;
